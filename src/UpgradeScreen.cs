@@ -27,13 +27,13 @@ public class UpgradeScreen : MonoBehaviour {
 
 				switch ((GameManager.UPGRADE)i) {
 				case GameManager.UPGRADE.ENERGY:
-				case GameManager.UPGRADE.MAGNETIC_RANGE:
-				case GameManager.UPGRADE.DOUBLE_COIN_LAST:
-				case GameManager.UPGRADE.SHIELD:
+				case GameManager.UPGRADE.COIN_VALUE:
+				case GameManager.UPGRADE.FOOD:
+				case GameManager.UPGRADE.FAST:
 					titleTexts[i].text += " (" + GameManager.GetUpgradeValue(i) + "->" + GameManager.GetNextUpgradeValue(i) + ")";
 					break;
-				case GameManager.UPGRADE.DOUBLE_COIN_CHANCE:
-				case GameManager.UPGRADE.LUCKY_COIN_CHANCE:
+				case GameManager.UPGRADE.COIN_CHANCE:
+				case GameManager.UPGRADE.FAST_CHANCE:
 					titleTexts[i].text += " (" + GameManager.GetUpgradeValue(i) + "%->" + GameManager.GetNextUpgradeValue(i) + "%)";
 					break;
 				}
@@ -46,13 +46,13 @@ public class UpgradeScreen : MonoBehaviour {
 
 				switch ((GameManager.UPGRADE)i) {
 				case GameManager.UPGRADE.ENERGY:
-				case GameManager.UPGRADE.MAGNETIC_RANGE:
-				case GameManager.UPGRADE.DOUBLE_COIN_LAST:
-				case GameManager.UPGRADE.SHIELD:
+				case GameManager.UPGRADE.COIN_VALUE:
+				case GameManager.UPGRADE.FOOD:
+				case GameManager.UPGRADE.FAST:
 					titleTexts[i].text += " (" + GameManager.GetUpgradeValue(i) + ")";
 					break;
-				case GameManager.UPGRADE.DOUBLE_COIN_CHANCE:
-				case GameManager.UPGRADE.LUCKY_COIN_CHANCE:
+				case GameManager.UPGRADE.COIN_CHANCE:
+				case GameManager.UPGRADE.FAST_CHANCE:
 					titleTexts[i].text += " (" + GameManager.GetUpgradeValue(i) + "%)";
 					break;
 				}
@@ -88,13 +88,13 @@ public class UpgradeScreen : MonoBehaviour {
 
 				switch ((GameManager.UPGRADE)type) {
 				case GameManager.UPGRADE.ENERGY:
-				case GameManager.UPGRADE.MAGNETIC_RANGE:
-				case GameManager.UPGRADE.DOUBLE_COIN_LAST:
-				case GameManager.UPGRADE.SHIELD:
+				case GameManager.UPGRADE.COIN_VALUE:
+				case GameManager.UPGRADE.FOOD:
+				case GameManager.UPGRADE.FAST:
 					titleTexts[type].text += " (" + GameManager.GetUpgradeValue(type) + "->" + GameManager.GetNextUpgradeValue(type) + ")";
 					break;
-				case GameManager.UPGRADE.DOUBLE_COIN_CHANCE:
-				case GameManager.UPGRADE.LUCKY_COIN_CHANCE:
+				case GameManager.UPGRADE.COIN_CHANCE:
+				case GameManager.UPGRADE.FAST_CHANCE:
 					titleTexts[type].text += " (" + GameManager.GetUpgradeValue(type) + "%->" + GameManager.GetNextUpgradeValue(type) + "%)";
 					break;
 				}
@@ -108,13 +108,13 @@ public class UpgradeScreen : MonoBehaviour {
 
 				switch ((GameManager.UPGRADE)type) {
 				case GameManager.UPGRADE.ENERGY:
-				case GameManager.UPGRADE.MAGNETIC_RANGE:
-				case GameManager.UPGRADE.DOUBLE_COIN_LAST:
-				case GameManager.UPGRADE.SHIELD:
+				case GameManager.UPGRADE.COIN_VALUE:
+				case GameManager.UPGRADE.FOOD:
+				case GameManager.UPGRADE.FAST:
 					titleTexts[type].text += " (" + GameManager.GetUpgradeValue(type) + ")";
 					break;
-				case GameManager.UPGRADE.DOUBLE_COIN_CHANCE:
-				case GameManager.UPGRADE.LUCKY_COIN_CHANCE:
+				case GameManager.UPGRADE.COIN_CHANCE:
+				case GameManager.UPGRADE.FAST_CHANCE:
 					titleTexts[type].text += " (" + GameManager.GetUpgradeValue(type) + "%)";
 					break;
 				}

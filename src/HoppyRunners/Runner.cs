@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using MarchingBytes;
-using DG.Tweening.Plugins.Options;
 
 namespace HoppyRunners
 {
