@@ -1,15 +1,24 @@
+using System;
+using System.IO;
 using HoppyRunners;
 using UnityEngine;
-using Xunit;
+using UnityEngine.UI;
 
 // A game started as the host starts it, with the board ahead of the runner shaped by the test.
 public abstract class Play : Fresh
 {
 	protected const int Hop = 31;
+	// What the stand-ins printed.
+	protected readonly StringWriter output = new StringWriter();
+
+	protected Play()
+	{
+		Console.SetOut(output);
+	}
 
 	protected static void Start()
 	{
-		Random.InitState(7);
+		UnityEngine.Random.InitState(7);
 		Host.BuildScene();
 		Host.Frames(120);
 	}
@@ -17,6 +26,22 @@ public abstract class Play : Fresh
 	protected static GameScene Game { get { return (GameScene)GameObject.FindWithTag("SceneManager").GetComponent<SceneManager>().baseSceneScript; } }
 	protected static Runner Runner { get { return GameObject.Find("Runner").GetComponent<Runner>(); } }
 	protected static string Screen { get { return Host.ScreenText(); } }
+
+	// The text on a button, or of a text, that the scene holds under this name.
+	protected static string Label(string name)
+	{
+		Transform t = GameObject.Find(name).transform;
+		return (t.GetComponent<Text>() ?? t.GetChild(0).GetComponent<Text>()).text;
+	}
+
+	// A run that falls at the first hop, then the menu.
+	protected static void Menu()
+	{
+		Start();
+		DieOn("Fall", null);
+		Host.Run("click MenuButton");
+		Host.Frames(25);
+	}
 
 	// The row of tiles the given number of hops ahead of where the runner stands.
 	static Transform Row(int ahead)
@@ -41,7 +66,7 @@ public abstract class Play : Fresh
 		Transform cell = Find(row, x ?? Runner.position.x);
 		if (cell == null)
 		{
-			cell = ((GameObject)Object.Instantiate(Resources.Load("Tile"))).transform;
+			cell = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Tile"))).transform;
 			cell.SetParent(row);
 			cell.localPosition = new Vector3(x ?? Runner.position.x, 0, 0);
 		}
@@ -49,12 +74,12 @@ public abstract class Play : Fresh
 		{
 			Transform child = cell.GetChild(i);
 			child.SetParent(null);
-			Object.Destroy(child.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 		cell.tag = tag;
 		if (thing == null)
 			return null;
-		Transform t = ((GameObject)Object.Instantiate(Resources.Load(thing))).transform;
+		Transform t = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(thing))).transform;
 		t.SetParent(cell);
 		t.localPosition = Vector3.zero;
 		return t;
@@ -66,7 +91,7 @@ public abstract class Play : Fresh
 		if (cell != null)
 		{
 			cell.SetParent(null);
-			Object.Destroy(cell.gameObject);
+			UnityEngine.Object.Destroy(cell.gameObject);
 		}
 	}
 
@@ -82,7 +107,10 @@ public abstract class Play : Fresh
 	protected static void DieOn(string tag, string thing)
 	{
 		Clear(3);
-		Tile(1, tag, thing);
+		if (tag == "Fall")
+			Gap(1);
+		else
+			Tile(1, tag, thing);
 		Host.Run("tap");
 		Host.Frames(Hop + 5);
 	}

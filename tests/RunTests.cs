@@ -57,10 +57,7 @@ public class RunTests : Play
 		switch (cause)
 		{
 			case "Fall":
-				Clear(3);
-				Gap(1);
-				Host.Run("tap");
-				Host.Frames(Hop + 5);
+				DieOn("Fall", null);
 				break;
 			case "Hit":
 				DieOn("Untagged", "Tree");

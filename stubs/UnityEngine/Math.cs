@@ -135,7 +135,6 @@ namespace UnityEngine
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Clamp01(float f) { return Math.Clamp(f, 0, 1); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
 	public static class Random
