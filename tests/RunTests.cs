@@ -215,12 +215,12 @@ public class RunRulesTests : Play
 	}
 
 	[Fact]
-	public void ATrampolineCarriesTheRunnerTwoTiles()
+	public void ATrampolineCarriesTheRunnerTwoTilesOverAnObstacle()
 	{
 		Start();
 		Clear(4);
 		Tile(1, "TrampolineTile", "Trampoline");
-		Gap(2);
+		Tile(2, "Untagged", "Tree");
 		Host.Run("tap");
 		Host.Frames(Hop + 63);
 		Assert.False(Runner.gameOver);
