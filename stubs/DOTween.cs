@@ -19,8 +19,6 @@ namespace DG.Tweening
 		internal TweenCallback onComplete;
 	}
 
-	public class Tweener : Tween { }
-
 	public static class DOTween
 	{
 		internal static readonly List<Tween> tweens = new List<Tween>();
@@ -28,9 +26,9 @@ namespace DG.Tweening
 
 		public static void Init(bool recycleAllByDefault, bool useSafeMode) { }
 
-		internal static Tweener Make(object target, float duration, Action<float> apply)
+		internal static Tween Make(object target, float duration, Action<float> apply)
 		{
-			Tweener t = new Tweener { target = target, duration = duration, apply = apply };
+			Tween t = new Tween { target = target, duration = duration, apply = apply };
 			tweens.Add(t);
 			return t;
 		}
@@ -77,73 +75,57 @@ namespace DG.Tweening
 		static float Lerp(float a, float b, float k) { return a + (b - a) * k; }
 		static Vector3 Lerp(Vector3 a, Vector3 b, float k) { return a + (b - a) * k; }
 
-		public static Tweener DOMoveX(this Transform t, float to, float duration)
+		// A tween of one number, from where it stands now.
+		static Tween To(Component target, float from, float to, float duration, Action<float> set)
 		{
-			float from = t.position.x;
-			return DOTween.Make(t, duration, k => { Vector3 p = t.position; p.x = Lerp(from, to, k); t.position = p; });
+			return DOTween.Make(target, duration, k => set(Lerp(from, to, k)));
 		}
-		public static Tweener DOMoveZ(this Transform t, float to, float duration)
+
+		public static Tween DOMoveX(this Transform t, float to, float duration)
 		{
-			float from = t.position.z;
-			return DOTween.Make(t, duration, k => { Vector3 p = t.position; p.z = Lerp(from, to, k); t.position = p; });
+			return To(t, t.position.x, to, duration, v => { Vector3 p = t.position; p.x = v; t.position = p; });
 		}
-		public static Tweener DOLocalMove(this Transform t, Vector3 to, float duration)
+		public static Tween DOMoveZ(this Transform t, float to, float duration)
+		{
+			return To(t, t.position.z, to, duration, v => { Vector3 p = t.position; p.z = v; t.position = p; });
+		}
+		public static Tween DOLocalMove(this Transform t, Vector3 to, float duration)
 		{
 			Vector3 from = t.localPosition;
 			return DOTween.Make(t, duration, k => t.localPosition = Lerp(from, to, k));
 		}
-		public static Tweener DOLocalMoveY(this Transform t, float to, float duration)
-		{
-			float from = t.localPosition.y;
-			return DOTween.Make(t, duration, k => t.localPosition.y = Lerp(from, to, k));
-		}
-		public static Tweener DOLocalMoveZ(this Transform t, float to, float duration)
-		{
-			float from = t.localPosition.z;
-			return DOTween.Make(t, duration, k => t.localPosition.z = Lerp(from, to, k));
-		}
-		public static Tweener DOScale(this Transform t, Vector3 to, float duration)
+		public static Tween DOLocalMoveY(this Transform t, float to, float duration) { return To(t, t.localPosition.y, to, duration, v => t.localPosition.y = v); }
+		public static Tween DOLocalMoveZ(this Transform t, float to, float duration) { return To(t, t.localPosition.z, to, duration, v => t.localPosition.z = v); }
+		public static Tween DOScale(this Transform t, Vector3 to, float duration)
 		{
 			Vector3 from = t.localScale;
 			return DOTween.Make(t, duration, k => t.localScale = Lerp(from, to, k));
 		}
-		public static Tweener DOScale(this Transform t, float to, float duration) { return t.DOScale(new Vector3(to, to, to), duration); }
-		public static Tweener DOScaleX(this Transform t, float to, float duration)
-		{
-			float from = t.localScale.x;
-			return DOTween.Make(t, duration, k => t.localScale.x = Lerp(from, to, k));
-		}
-		public static Tweener DOScaleY(this Transform t, float to, float duration)
-		{
-			float from = t.localScale.y;
-			return DOTween.Make(t, duration, k => t.localScale.y = Lerp(from, to, k));
-		}
-		public static Tweener DOScaleZ(this Transform t, float to, float duration)
-		{
-			float from = t.localScale.z;
-			return DOTween.Make(t, duration, k => t.localScale.z = Lerp(from, to, k));
-		}
-		public static Tweener DOLocalRotate(this Transform t, Vector3 to, float duration, RotateMode mode = RotateMode.Fast)
+		public static Tween DOScale(this Transform t, float to, float duration) { return t.DOScale(new Vector3(to, to, to), duration); }
+		public static Tween DOScaleX(this Transform t, float to, float duration) { return To(t, t.localScale.x, to, duration, v => t.localScale.x = v); }
+		public static Tween DOScaleY(this Transform t, float to, float duration) { return To(t, t.localScale.y, to, duration, v => t.localScale.y = v); }
+		public static Tween DOScaleZ(this Transform t, float to, float duration) { return To(t, t.localScale.z, to, duration, v => t.localScale.z = v); }
+		public static Tween DOLocalRotate(this Transform t, Vector3 to, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			Vector3 from = t.localEulerAngles;
 			return DOTween.Make(t, duration, k => t.localRotation = Quaternion.Euler(Lerp(from, to, k)));
 		}
-		public static Tweener DOAnchorMin(this RectTransform t, Vector2 to, float duration)
+		public static Tween DOAnchorMin(this RectTransform t, Vector2 to, float duration)
 		{
 			Vector3 from = t.anchorMin;
 			return DOTween.Make(t, duration, k => t.anchorMin = Lerp(from, to, k));
 		}
-		public static Tweener DOAnchorMax(this RectTransform t, Vector2 to, float duration)
+		public static Tween DOAnchorMax(this RectTransform t, Vector2 to, float duration)
 		{
 			Vector3 from = t.anchorMax;
 			return DOTween.Make(t, duration, k => t.anchorMax = Lerp(from, to, k));
 		}
-		public static Tweener DOColor(this Graphic g, Color to, float duration)
+		public static Tween DOColor(this Graphic g, Color to, float duration)
 		{
 			Color from = g.color;
 			return DOTween.Make(g, duration, k => g.color = Color.Lerp(from, to, k));
 		}
-		public static Tweener DOColor(this Camera c, Color to, float duration)
+		public static Tween DOColor(this Camera c, Color to, float duration)
 		{
 			Color from = c.backgroundColor;
 			return DOTween.Make(c, duration, k => c.backgroundColor = Color.Lerp(from, to, k));
