@@ -844,6 +844,7 @@ public class GameScene : BaseScene
 
         holderObject.transform.DOMoveZ(zPos, 2f);
 
+        menuButton.onClick.RemoveAllListeners();
         menuButton.onClick.AddListener(() => { OnMenuButtonClicked(cause); });
 
         if (tryCount == 0)

@@ -154,6 +154,8 @@ public class RunRulesTests : Play
 		Host.Frames(Hop);
 		Assert.Equal(GameScene.GAME_STATE.END, Game.gameState);
 		Assert.DoesNotContain("[ContinueAdButton]", Screen);
+		Host.Run("click MenuButton");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), "Social.ReportScore"));
 	}
 
 	[Fact]

@@ -10,6 +10,7 @@ namespace UnityEngine.Events
 	{
 		private readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction action) { listeners.Add(action); }
+		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke()
 		{
 			foreach (UnityAction action in listeners.ToArray())
