@@ -46,6 +46,22 @@ public class RunTests : Play
 	}
 
 	[Theory]
+	[InlineData(GameManager.CHARACTER.BAT)]
+	[InlineData(GameManager.CHARACTER.PENGUIN)]
+	public void TheChosenCharacterRunsAndTakesAPowerUp(GameManager.CHARACTER character)
+	{
+		GameManager.SetCharacterSelection((int)character);
+		Start();
+		Clear(3);
+		Tile(1, "FastTile", "FastPowerup");
+		Host.Run("tap");
+		Host.Frames(Hop);
+		Assert.Equal(character.ToString().ToLower() + "(Clone)", Runner.model.name);
+		Assert.Equal(2, Runner.GetSpeedFactor());
+		Assert.Contains("ScoreText: 2", Screen);
+	}
+
+	[Theory]
 	[InlineData("Fall", "Oops!")]
 	[InlineData("Hit", "BUMP")]
 	[InlineData("Trap", "Baited!")]
