@@ -272,7 +272,8 @@ public static class GameManager
 
     public static int IncreasePlayCount()
     {
-        return ++playCount;
+        PlayerPrefs.SetInt("playCount", ++playCount);
+        return playCount;
     }
     public static void ProductPurchased(int type)
     {
