@@ -834,6 +834,8 @@ namespace HoppyRunners
 
 			StopAllCoroutines();
 			ResetSpeed();
+			springJump = false;
+			ownSpeedFactor = 1;
 
 
 			transform.DOKill();
