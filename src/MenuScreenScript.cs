@@ -164,10 +164,10 @@ public class MenuScreenScript : MonoBehaviour {
 					} else if (oldDiffX != 0) {
 						OnPanelButtonClicked (2 - Mathf.RoundToInt (panel.anchorMin.x));
 					}
-					oldDiffX = 0.0f;
 				} else if (timeDifference > 0.1f) {
 					OnPanelButtonClicked (2 - Mathf.RoundToInt (panel.anchorMin.x));
 				}
+				oldDiffX = 0.0f;
 				break;
 		}
 	}
