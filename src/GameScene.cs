@@ -236,6 +236,10 @@ public class GameScene : BaseScene
             element.transform.position = new Vector3(-2000, 0, 0);
             tileQueue.Enqueue(element);
         }
+        if (tileSetFirstElement.GetComponent<MeshFilter>() != null)
+        {
+            Destroy(tileSetFirstElement.GetComponent<MeshFilter>().mesh);
+        }
         Destroy(tileSetFirstElement);
 
         if (progressCount % 5 == 0)
@@ -895,7 +899,7 @@ public class GameScene : BaseScene
         }
         RectTransform coin = continueCoinButton.GetComponent<RectTransform>();
         RectTransform menu = menuButton.GetComponent<RectTransform>();
-        while (newY > 0)
+        while (newY > 0 && _tryCount == tryCount)
         {
             newY -= 0.025f;
             if (ad != null)
