@@ -236,9 +236,10 @@ public class GameScene : BaseScene
             element.transform.position = new Vector3(-2000, 0, 0);
             tileQueue.Enqueue(element);
         }
-        if (tileSetFirstElement.GetComponent<MeshFilter>() != null)
+        MeshFilter combinedFilter = tileSetFirstElement.GetComponent<MeshFilter>();
+        if (combinedFilter != null)
         {
-            Destroy(tileSetFirstElement.GetComponent<MeshFilter>().mesh);
+            Destroy(combinedFilter.mesh);
         }
         Destroy(tileSetFirstElement);
 
