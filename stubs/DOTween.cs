@@ -73,7 +73,6 @@ namespace DG.Tweening
 	public static class ShortcutExtensions
 	{
 		static float Lerp(float a, float b, float k) { return a + (b - a) * k; }
-		static Vector3 Lerp(Vector3 a, Vector3 b, float k) { return a + (b - a) * k; }
 
 		// A tween of one number, from where it stands now.
 		static Tween To(Component target, float from, float to, float duration, Action<float> set)
@@ -92,14 +91,14 @@ namespace DG.Tweening
 		public static Tween DOLocalMove(this Transform t, Vector3 to, float duration)
 		{
 			Vector3 from = t.localPosition;
-			return DOTween.Make(t, duration, k => t.localPosition = Lerp(from, to, k));
+			return DOTween.Make(t, duration, k => t.localPosition = Vector3.Lerp(from, to, k));
 		}
 		public static Tween DOLocalMoveY(this Transform t, float to, float duration) { return To(t, t.localPosition.y, to, duration, v => t.localPosition.y = v); }
 		public static Tween DOLocalMoveZ(this Transform t, float to, float duration) { return To(t, t.localPosition.z, to, duration, v => t.localPosition.z = v); }
 		public static Tween DOScale(this Transform t, Vector3 to, float duration)
 		{
 			Vector3 from = t.localScale;
-			return DOTween.Make(t, duration, k => t.localScale = Lerp(from, to, k));
+			return DOTween.Make(t, duration, k => t.localScale = Vector3.Lerp(from, to, k));
 		}
 		public static Tween DOScale(this Transform t, float to, float duration) { return t.DOScale(new Vector3(to, to, to), duration); }
 		public static Tween DOScaleX(this Transform t, float to, float duration) { return To(t, t.localScale.x, to, duration, v => t.localScale.x = v); }
@@ -108,17 +107,17 @@ namespace DG.Tweening
 		public static Tween DOLocalRotate(this Transform t, Vector3 to, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			Vector3 from = t.localEulerAngles;
-			return DOTween.Make(t, duration, k => t.localRotation = Quaternion.Euler(Lerp(from, to, k)));
+			return DOTween.Make(t, duration, k => t.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, k)));
 		}
 		public static Tween DOAnchorMin(this RectTransform t, Vector2 to, float duration)
 		{
 			Vector3 from = t.anchorMin;
-			return DOTween.Make(t, duration, k => t.anchorMin = Lerp(from, to, k));
+			return DOTween.Make(t, duration, k => t.anchorMin = Vector3.Lerp(from, to, k));
 		}
 		public static Tween DOAnchorMax(this RectTransform t, Vector2 to, float duration)
 		{
 			Vector3 from = t.anchorMax;
-			return DOTween.Make(t, duration, k => t.anchorMax = Lerp(from, to, k));
+			return DOTween.Make(t, duration, k => t.anchorMax = Vector3.Lerp(from, to, k));
 		}
 		public static Tween DOColor(this Graphic g, Color to, float duration)
 		{
