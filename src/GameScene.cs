@@ -959,8 +959,8 @@ public class GameScene : BaseScene
     {
         switch (missionScript.GetMissionIndex())
         {
-            case 15:
-            case 23:
+            case (int)MissionScript.MISSION.CONTINUE_1:
+            case (int)MissionScript.MISSION.CONTINUE_3:
                 missionScript.IncreaseIncrementalObjectiveCount();
                 break;
         }

@@ -127,7 +127,7 @@ public class UpgradeScreen : MonoBehaviour {
 
 			MissionScript missionScript = GameObject.FindWithTag("SceneManager").GetComponent<MissionScript>();
 
-			if (missionScript.GetMissionIndex() == 8 || missionScript.GetMissionIndex() == 12 || missionScript.GetMissionIndex() == 22) {
+			if (missionScript.GetMissionIndex() == (int)MissionScript.MISSION.UPGRADE_1 || missionScript.GetMissionIndex() == (int)MissionScript.MISSION.UPGRADE_3 || missionScript.GetMissionIndex() == (int)MissionScript.MISSION.UPGRADE_MAX) {
 				missionScript.CheckUpgradeMission();
 				menuScreenScript.missionScreenScript.IsRewardClaimable();
 			}

@@ -445,9 +445,9 @@ namespace HoppyRunners
 
 					switch(missionScript.GetMissionIndex())
 					{
-					case 2:
-					case 6:
-					case 11:
+					case (int)MissionScript.MISSION.TRAMPOLINE_5:
+					case (int)MissionScript.MISSION.TRAMPOLINE_10:
+					case (int)MissionScript.MISSION.TRAMPOLINE_25:
 							missionScript.IncreaseIncrementalObjectiveCount();
 						break;
 					}
@@ -466,28 +466,28 @@ namespace HoppyRunners
 				{
 					case 'A':
 						soundManager.PlaySound(SoundScript.SOUND.APPLE);
-					if(missionScript.GetMissionIndex() == 13)
+					if(missionScript.GetMissionIndex() == (int)MissionScript.MISSION.APPLES_100)
 					{
 						missionScript.IncreaseStoredIncrementalObjectiveCount ();
 					}
 						break;
 					case 'H':
 						soundManager.PlaySound(SoundScript.SOUND.HAMBURGER);
-					if(missionScript.GetMissionIndex() == 24)
+					if(missionScript.GetMissionIndex() == (int)MissionScript.MISSION.HAMBURGER_100)
 					{
 						missionScript.IncreaseStoredIncrementalObjectiveCount ();
 					}
 						break;
 					case 'I':
 						soundManager.PlaySound(SoundScript.SOUND.ICECREAM);
-					if(missionScript.GetMissionIndex() == 18)
+					if(missionScript.GetMissionIndex() == (int)MissionScript.MISSION.ICECREAM_100)
 					{
 						missionScript.IncreaseStoredIncrementalObjectiveCount ();
 					}
 						break;
 					case 'W':
 						soundManager.PlaySound(SoundScript.SOUND.WATER);
-					if(missionScript.GetMissionIndex() == 21)
+					if(missionScript.GetMissionIndex() == (int)MissionScript.MISSION.WATER_100)
 					{
 						missionScript.IncreaseStoredIncrementalObjectiveCount ();
 					}
@@ -549,8 +549,8 @@ namespace HoppyRunners
 
 				switch(missionScript.GetMissionIndex())
 				{
-				case 3:
-				case 7:
+				case (int)MissionScript.MISSION.FAST_1:
+				case (int)MissionScript.MISSION.FAST_3:
 					missionScript.IncreaseIncrementalObjectiveCount();
 					break;
 				}
@@ -671,7 +671,7 @@ namespace HoppyRunners
 
 				switch(missionScript.GetMissionIndex())
 				{
-				case 16:
+				case (int)MissionScript.MISSION.ALL_OBSTACLES:
 					missionScript.SetObstacleObjective(otherCollider.name);
 					break;
 				}
