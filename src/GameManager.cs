@@ -306,7 +306,7 @@ public static class GameManager
     public static bool GetUpgradeLevelFor(int level)
     {
         bool b = true;
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < upgradeCount; ++i)
         {
             if (upgradeLevel[i] < level)
             {

@@ -60,7 +60,7 @@ public class MenuScreenScript : MonoBehaviour {
 		coinText.text = GameManager.GetCoin ().ToString ();
 
 		// Matches the SCORE panel that starts selected.
-		previousPanelIndex = 2;
+		previousPanelIndex = (int)MENU_TYPE.SCORE;
 		// While ads are on, every 5th play shows one. Because 25 is a multiple of 5, the rate
 		// prompt only appears when ads are off.
 		int playCount = GameManager.IncreasePlayCount ();
@@ -82,7 +82,7 @@ public class MenuScreenScript : MonoBehaviour {
 	/// The index doubles as a MENU_TYPE value, so button order must follow the enum order.
 	/// </summary>
 	public void OnPanelButtonClicked (int index) {
-		if (index == 4) {
+		if (index == (int)MENU_TYPE.MISSION) {
 			playButton.gameObject.SetActive (false);
 		} else {
 			playButton.gameObject.SetActive (true);
@@ -95,7 +95,7 @@ public class MenuScreenScript : MonoBehaviour {
 		panel.DOAnchorMin (new Vector2 (2 - index, 0.0f), 0.25f);
 		panel.DOAnchorMax (new Vector2 (3 - index, 1.0f), 0.25f);
 		menuType = (MENU_TYPE)index;
-		if (index == 0) {
+		if (index == (int)MENU_TYPE.PURCHASE) {
 			panels [index].GetComponent<PurchaseScreen> ().SetButtonTexts ();
 		}
 	}
@@ -263,9 +263,9 @@ public class MenuScreenScript : MonoBehaviour {
 	public void SetMissionButtonColor (bool rewardClaimable) {
 		if (rewardClaimable) {
 			// A red label marks a claimable mission reward.
-			panelButtons [4].transform.GetChild (0).GetComponent<Text> ().color = new Color (1, 0, 0);
+			panelButtons [(int)MENU_TYPE.MISSION].transform.GetChild (0).GetComponent<Text> ().color = new Color (1, 0, 0);
 		} else {
-			panelButtons [4].transform.GetChild (0).GetComponent<Text> ().color = new Color (1, 1, 1);
+			panelButtons [(int)MENU_TYPE.MISSION].transform.GetChild (0).GetComponent<Text> ().color = new Color (1, 1, 1);
 		}
 	}
 
