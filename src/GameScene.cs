@@ -264,9 +264,9 @@ public class GameScene : BaseScene
                 {
                     if (tiles[tiles.Count - 1 - i].transform.GetChild(j).childCount != 0)
                     {
-                        Transform iceTower = tiles[tiles.Count - 1 - i].transform.GetChild(j).GetChild(0);
+                        Transform tileObject = tiles[tiles.Count - 1 - i].transform.GetChild(j).GetChild(0);
 
-                        if (iceTower.CompareTag("TrampolineObject"))
+                        if (tileObject.CompareTag("TrampolineObject"))
                         {
                             count += 1;
                         }
@@ -479,7 +479,7 @@ public class GameScene : BaseScene
             }
         }
 
-        bool onlyTrampoline = false;
+        bool tile = false;
         bool trampoline = false;
         for (int i = 0; i < 5; i++)
         {
@@ -489,7 +489,7 @@ public class GameScene : BaseScene
             }
             if (procedural[proceduralIndex + 1][i] == 1)
             {
-                onlyTrampoline = true;
+                tile = true;
             }
             else if (procedural[proceduralIndex + 1][i] == 2)
             {
@@ -497,7 +497,7 @@ public class GameScene : BaseScene
             }
         }
 
-        if (!onlyTrampoline && !trampoline)
+        if (!tile && !trampoline)
         {
             for (int i = 0; i < 5; i++)
             {
@@ -987,19 +987,19 @@ public class GameScene : BaseScene
 
     void CreateObstacle(GameObject newTileSetElement)
     {
-        GameObject dt;
+        GameObject obstacle;
         if (seasonLoopCount < obstacleTypes[season].Length)
         {
-            dt = (GameObject)Instantiate(Resources.Load(obstacleTypes[season][seasonLoopCount]));
-            dt.transform.SetParent(newTileSetElement.transform);
-            dt.transform.localPosition = new Vector3(0, 0, 0);
+            obstacle = (GameObject)Instantiate(Resources.Load(obstacleTypes[season][seasonLoopCount]));
+            obstacle.transform.SetParent(newTileSetElement.transform);
+            obstacle.transform.localPosition = new Vector3(0, 0, 0);
         }
         else
         {
             int rnd = Random.Range(0, obstacleTypes[season].Length);
-            dt = (GameObject)Instantiate(Resources.Load(obstacleTypes[season][rnd]));
-            dt.transform.SetParent(newTileSetElement.transform);
-            dt.transform.localPosition = new Vector3(0, 0, 0);
+            obstacle = (GameObject)Instantiate(Resources.Load(obstacleTypes[season][rnd]));
+            obstacle.transform.SetParent(newTileSetElement.transform);
+            obstacle.transform.localPosition = new Vector3(0, 0, 0);
         }
     }
 

@@ -45,8 +45,8 @@ public class MenuScreenScript : MonoBehaviour {
 		// scale 1, each is 180 x 120.
 		float panelButtonWidth = Screen.width / 6.0f / scaleFactor;
 		for (int i = 0; i < 6; i++) {
-			int tempVar = i;
-			panelButtons [i].onClick.AddListener (() => OnPanelButtonClicked (tempVar));
+			int panelIndex = i;
+			panelButtons [i].onClick.AddListener (() => OnPanelButtonClicked (panelIndex));
 			panelButtons [i].GetComponent<RectTransform> ().sizeDelta = new Vector2 (panelButtonWidth, 0.6666667f * panelButtonWidth);
 		}
 
@@ -175,13 +175,13 @@ public class MenuScreenScript : MonoBehaviour {
 	public void UpdateCoinText () {
 		// The start value is the number currently displayed, so coinText must only ever hold an
 		// integer.
-		float newCoin = Convert.ToInt32 (coinText.text);
+		float shownCoin = Convert.ToInt32 (coinText.text);
 		float goldCoin = GameManager.GetCoin ();
-		float coinDifference = goldCoin - newCoin;
+		float coinDifference = goldCoin - shownCoin;
 		if (coinDifference > 0) {
-			StartCoroutine (CoinTextIncreaseAnimation (goldCoin, newCoin));
+			StartCoroutine (CoinTextIncreaseAnimation (goldCoin, shownCoin));
 		} else {
-			StartCoroutine (CoinTextDecreaseAnimation (goldCoin, newCoin));
+			StartCoroutine (CoinTextDecreaseAnimation (goldCoin, shownCoin));
 		}
 	}
 

@@ -134,13 +134,13 @@ public class MissionScript : MonoBehaviour {
 		}
 
 		if (missionStoredObjectiveCount == -1) {
-			string missonType = ((MISSION)missionIndex).ToString ();
-			if (PlayerPrefs.HasKey (missonType)) {
+			string missionType = ((MISSION)missionIndex).ToString ();
+			if (PlayerPrefs.HasKey (missionType)) {
 				// The first increment of a session loads the saved count and adds this event.
-				missionStoredObjectiveCount = PlayerPrefs.GetInt (missonType) + 1;
+				missionStoredObjectiveCount = PlayerPrefs.GetInt (missionType) + 1;
 			} else {
 				missionStoredObjectiveCount = 1;
-				PlayerPrefs.SetInt (missonType, 1);
+				PlayerPrefs.SetInt (missionType, 1);
 			}
 		} else {
 			missionStoredObjectiveCount++;

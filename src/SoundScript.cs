@@ -25,10 +25,9 @@ public class SoundScript : MonoBehaviour {
 		sounds = new BypassAudioSource[soundFiles.Length];
 
 		BypassAudioManager bypassAudio = GameObject.FindWithTag("AudioManager").GetComponent<BypassAudioManager>();
-		Transform loadingScreenTransform = this.transform;
 		for (var i=0; i<soundFiles.Length; i++) {
 			GameObject sound = (GameObject)Instantiate(Resources.Load("Sounds/"+soundFiles[i]));
-			sound.transform.SetParent(loadingScreenTransform);
+			sound.transform.SetParent(transform);
 			sound.GetComponent<BypassAudioSource>().m_bypassAudioManager = bypassAudio;
 			sounds[i] = sound.GetComponent<BypassAudioSource>();
 		}

@@ -614,14 +614,14 @@ namespace HoppyRunners
 					LandingFunction();
 				}
 
-				Transform punchBox = otherCollider.transform.GetChild(0).GetChild(2);
-				punchBox.DOScale(new Vector3(1, 1, 1), 0.2f).SetEase(Ease.Linear);
+				Transform punchGlove = otherCollider.transform.GetChild(0).GetChild(2);
+				punchGlove.DOScale(new Vector3(1, 1, 1), 0.2f).SetEase(Ease.Linear);
 
 
 
-				Transform glove = otherCollider.transform.GetChild(0).GetChild(1);
-				glove.GetComponent<BoxCollider>().enabled = true;
-				glove
+				Transform punchArea = otherCollider.transform.GetChild(0).GetChild(1);
+				punchArea.GetComponent<BoxCollider>().enabled = true;
+				punchArea
 					.DOScaleX(1, 0.05f).SetEase(Ease.OutBounce);
 
 				soundManager.PlaySound(SoundScript.SOUND.PUNCH_GLOVE);
