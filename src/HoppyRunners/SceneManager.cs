@@ -72,7 +72,7 @@ namespace HoppyRunners {
 			GameManager.ReadUserInfo();
 
 			baseScene = new GameObject("MainMenuScene");
-			baseSceneScript = baseScene.AddComponent<GameScene>() as BaseScene;
+			baseSceneScript = baseScene.AddComponent<GameScene>();
 			((GameScene)baseSceneScript).Init(this, GetComponent<MissionScript>());
 			currentScene = SCENE.GAME_SCENE;
 			
@@ -175,7 +175,7 @@ namespace HoppyRunners {
 			videoAdScript.gameScene = null;
 			videoAdScript.menuScreenScript = null;
 
-			GameObject canvas = (GameObject)GameObject.FindWithTag("Canvas");
+			GameObject canvas = GameObject.FindWithTag("Canvas");
 
 			for (int i = canvas.transform.childCount - 1; i >= 0; i-- ) {
 				GameObject child = canvas.transform.GetChild(i).gameObject;
@@ -190,7 +190,7 @@ namespace HoppyRunners {
 
 			switch (scene) {
 				case SCENE.GAME_SCENE:
-					baseSceneScript = baseScene.AddComponent<GameScene>() as BaseScene;
+					baseSceneScript = baseScene.AddComponent<GameScene>();
 					((GameScene)baseSceneScript).Init(this, GetComponent<MissionScript>());
 					currentScene = SCENE.GAME_SCENE;
 					videoAdScript.gameScene = (GameScene)baseSceneScript;
