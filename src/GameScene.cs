@@ -917,7 +917,7 @@ public class GameScene : BaseScene
     {
         if (GameManager.gplayLogged)
         {
-            Social.ReportScore((long)score, "YOUR_LEADERBOARD_ID", (bool success) => { });
+            Social.ReportScore((long)score, GPGSIds.leaderboard_best_scores, (bool success) => { });
         }
 
         //mission operations before going to menu
