@@ -118,8 +118,8 @@ public static class GameManager
             characterSelection = PlayerPrefs.GetInt("CharacterSelection");
         else
         {
-            PlayerPrefs.SetInt("CharacterSelection", 3);
-            characterSelection = 3;
+            PlayerPrefs.SetInt("CharacterSelection", (int)CHARACTER.ELEPHANT);
+            characterSelection = (int)CHARACTER.ELEPHANT;
         }
 
         // purchased
@@ -130,7 +130,7 @@ public static class GameManager
                 purchased[i] = PlayerPrefs.GetInt(str) == 1 ? true : false;
             else
             {
-                if (i == 3)     // if new game
+                if (i == (int)CHARACTER.ELEPHANT)     // if new game
                 {
                     PlayerPrefs.SetInt(str, 1);
                     purchased[i] = true;
