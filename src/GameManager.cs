@@ -179,7 +179,7 @@ public static class GameManager
 
     public static void IncreaseCoinByOne()
     {
-        int amount = (int)upgradeValues[0, upgradeLevel[0]];
+        int amount = (int)upgradeValues[(int)UPGRADE.COIN_VALUE, upgradeLevel[(int)UPGRADE.COIN_VALUE]];
         coin += amount;
         PlayerPrefs.SetInt("Coin", coin);
         collectedCoins += amount;
