@@ -179,7 +179,7 @@ public static class GameManager
 
     public static void IncreaseCoinByOne()
     {
-        int amount = (int)upgradeValues[(int)UPGRADE.COIN_VALUE, upgradeLevel[(int)UPGRADE.COIN_VALUE]];
+        int amount = (int)GetUpgradeValue(UPGRADE.COIN_VALUE);
         coin += amount;
         PlayerPrefs.SetInt("Coin", coin);
         collectedCoins += amount;
